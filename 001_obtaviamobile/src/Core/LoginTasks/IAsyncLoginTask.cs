@@ -1,0 +1,9 @@
+namespace obtavia.mobile.Core.LoginTasks;
+
+/// <summary>
+/// Work run as part of login.
+/// </summary>
+public interface IAsyncLoginTask
+{
+    Task Execute();
+}

@@ -1,0 +1,32 @@
+using Microsoft.Maui;
+using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Compatibility;
+using Microsoft.Maui.Controls.Hosting;
+using Microsoft.Maui.Controls.Internals;
+using Microsoft.Maui.Controls.Xaml;
+using Microsoft.Maui.Devices;
+using Microsoft.Maui.Graphics;
+using Microsoft.Maui.Hosting;
+using Microsoft.Maui.Layouts;
+using obtavia.mobile.Views;
+using obtavia.shared.Navigation;
+
+namespace obtavia.mobile.Core.Navigation;
+
+/// <summary>
+/// Builds pages from input models rather than from page types.
+/// </summary>
+public interface IPageNavigator
+{
+    /// <summary>
+    /// Replaces the main page with the page for the input model.
+    /// </summary>
+    Task UpdateMainPage(object inputModel);
+    /// <summary>
+    /// Takes the detail input model for a flyout main page.
+    /// </summary>
+    Task UpdateMainPageFlyout(object detailInputModel);
+    Page GetPage(object inputModel);
+    Task PushAsync(object inputModel);
+}

@@ -1,0 +1,7 @@
+using _Microsoft.Android.Resource.Designer;
+
+namespace obtavia.mobile;
+
+public class Resource : ResourceConstant
+{
+}

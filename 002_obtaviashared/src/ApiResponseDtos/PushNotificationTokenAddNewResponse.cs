@@ -1,0 +1,12 @@
+namespace obtavia.shared.ApiResponseDtos
+{
+    /// <summary>
+    /// A response type with no fields.
+    /// </summary>
+    public class PushNotificationTokenAddNewResponse
+    {
+        public PushNotificationTokenAddNewResponse()
+        {
+        }
+    }
+}

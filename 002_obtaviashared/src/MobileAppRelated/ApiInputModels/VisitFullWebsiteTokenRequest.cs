@@ -1,0 +1,7 @@
+namespace obtavia.shared.MobileAppRelated.ApiInputModels
+{
+    public class VisitFullWebsiteTokenRequest : IHttpClientResonseAndRequest<ApiResponseDtos.VisitFullWebsiteTokenRequestResponse>
+    {
+        public ApiResponseDtos.VisitFullWebsiteTokenRequestResponse Response { get; set; }
+    }
+}
