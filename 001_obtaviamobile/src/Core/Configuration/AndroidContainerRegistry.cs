@@ -6,6 +6,7 @@ using obtavia.mobile.Core.AndroidRelated;
 using obtavia.mobile.Core.FileIO;
 using obtavia.mobile.Core.IOC;
 using obtavia.mobile.Platforms.Android.Core.FileIO;
+using obtavia.mobile.Platforms.Android.Core.WebViewClients;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace obtavia.mobile.Core.Configuration
@@ -30,10 +31,11 @@ namespace obtavia.mobile.Core.Configuration
             // every native WebView created later gets these settings.
             WebViewHandler.Mapper.AppendToMapping("WebViewClient", (handler, view) =>
             {
-                var nativeWebView = handler.PlatformView;
+                var nativeWebView = (Android.Webkit.WebView)handler.PlatformView;
                 // With multiple windows off, links that ask for a new window load in this WebView
                 // instead of opening another one.
                 nativeWebView.Settings.SetSupportMultipleWindows(false);
+                nativeWebView.SetWebViewClient(new CustomWebViewClient((WebViewHandler)handler));
 
                 // Resolved inside the mapping, when each WebView is created; the container must
                 // already be built by then.

@@ -9,7 +9,6 @@ using Microsoft.Maui.Devices;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Hosting;
 using Microsoft.Maui.Layouts;
-using obtavia.shared.Constants.PushNotifications;
 
 namespace obtavia.mobile.Core.IOC;
 

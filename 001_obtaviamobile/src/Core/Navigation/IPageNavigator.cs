@@ -9,8 +9,6 @@ using Microsoft.Maui.Devices;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Hosting;
 using Microsoft.Maui.Layouts;
-using obtavia.mobile.Views;
-using obtavia.shared.Navigation;
 
 namespace obtavia.mobile.Core.Navigation;
 

@@ -1,7 +1,6 @@
 using Firebase.Messaging;
 using obtavia.mobile.Core.IOC;
 using obtavia.mobile.Core.PushNotifications;
-using obtavia.mobile.Pages.Home;
 using Microsoft.Extensions.DependencyInjection;
 using Android.App;
 using Android.Content;

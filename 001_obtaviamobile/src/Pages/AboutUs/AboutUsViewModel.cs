@@ -74,7 +74,7 @@ namespace obtavia.mobile.Pages.AboutUs
             logger.LogInformation("About Us / App Support button clicked");
             FullWebsiteHomeInputModel fullWebsiteHomeInputModel = new();
             // The registry turns the input model into the full site URL for a GET request.
-            string fullUrl = mobileUrlRegistry.UriFor(fullWebsiteHomeInputModel, HttpRequestType.Get);
+            Uri fullUrl = mobileUrlRegistry.UriFor(fullWebsiteHomeInputModel, HttpRequestType.Get);
             // SystemPreferred opens the page in the platform's in-app browser where one is
             // available.
             await Browser.OpenAsync(fullUrl, BrowserLaunchMode.SystemPreferred);
@@ -86,7 +86,7 @@ namespace obtavia.mobile.Pages.AboutUs
         {
             logger.LogInformation("About Us / Privacy Policy button clicked");
             PrivacyPolicyInputModel privacyPolicyInputModel = new();
-            string fullUrl = mobileUrlRegistry.UriFor(privacyPolicyInputModel, HttpRequestType.Get);
+            Uri fullUrl = mobileUrlRegistry.UriFor(privacyPolicyInputModel, HttpRequestType.Get);
             await Browser.OpenAsync(fullUrl, BrowserLaunchMode.SystemPreferred);
         }
         #endregion

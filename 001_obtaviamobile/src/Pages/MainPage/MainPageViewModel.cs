@@ -497,8 +497,7 @@ namespace obtavia.mobile.Pages.MainPage
                 await httpClient.GetCached<MobileAppVersionSupportedResponse>
                 (
                     new MobileAppVersionSupported(),
-                    alwaysCheckCache: true,
-                    logFailureToAlerter: true,
+                    shouldAlertOnErrors: true,
                     token: ctsToken
                 );
             // An invalid or failed version response blocks sign-in.

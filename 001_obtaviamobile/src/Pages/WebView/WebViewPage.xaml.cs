@@ -156,7 +156,8 @@ public partial class WebViewPage : ContentPage, IUseInputModel<WebViewPageInputM
 
         switch (resolveResult.EndpointType)
         {
-            case EndpointType.HttpGet:
+            case EndpointType.ApiEndpoint:
+            case EndpointType.UnknownInternalUrl:
                 // Any path containing "download" (case-sensitive) is fetched natively. The file is
                 // opened only on success, and the HUD is hidden either way.
                 if(uri.AbsolutePath.Contains("download"))
@@ -175,7 +176,7 @@ public partial class WebViewPage : ContentPage, IUseInputModel<WebViewPageInputM
                         await visitFullWebsiteNavigator.NavigateTo(uri).ConfigureAwait(true);
                     }                        
                 break;
-            case EndpointType.MainMenu:
+            case EndpointType.NativePage:
                 e.Cancel = true;
                 // Only MainPageInputModel replaces the main page; every other model opens in the
                 // flyout.
@@ -184,7 +185,7 @@ public partial class WebViewPage : ContentPage, IUseInputModel<WebViewPageInputM
                 else
                     await pageNavigator.UpdateMainPageFlyout(resolveResult.InputModel).ConfigureAwait(true);
                 break;
-            case EndpointType.Web:
+            case EndpointType.WebApp:
                 // The load stays here only if the resolved URI is this exact URI, this page's URI
                 // isn't the site root, and the target lies under it. Anything else opens a new
                 // flyout page.
@@ -195,8 +196,7 @@ public partial class WebViewPage : ContentPage, IUseInputModel<WebViewPageInputM
                 e.Cancel = true;
                 await pageNavigator.UpdateMainPageFlyout(resolveResult.InputModel).ConfigureAwait(true);
                 break;
-            case EndpointType.External:
-            case EndpointType.GoogleMapPlace:
+            case EndpointType.ExternalUrl:
                 // On the price transparency page, new-page loads of external links stay in the web
                 // view. Otherwise they go to the system browser.
                 if (registry.UriFor(new PriceTransparencyInputModel(), HttpRequestType.Get).IsBaseOf(InputModelInjected!.WebUri)
@@ -208,7 +208,7 @@ public partial class WebViewPage : ContentPage, IUseInputModel<WebViewPageInputM
                 await Browser.OpenAsync(uri, BrowserLaunchMode.SystemPreferred);
                 // Returning here skips the loading HUD below.
                 return;
-            case EndpointType.Native:
+            case EndpointType.KnownInternalUrl:
                 break;
             default:
                 throw new ArgumentOutOfRangeException();
@@ -272,5 +272,19 @@ public partial class WebViewPage : ContentPage, IUseInputModel<WebViewPageInputM
     void onToolbarBackPressed()
     {
         webview.GoBack();
+    }
+
+    void toggleToolbarButtons(string url)
+    {
+        var backButton = ToolbarItems.FirstOrDefault(x => x.Text == "Back");
+        if (shouldShowBackButton(new Uri(url)))
+        {
+            if (backButton is null)
+                ToolbarItems.Add(new ToolbarItem { Text = "Back", Command = new Command(onToolbarBackPressed) });
+        }
+        else if (backButton is not null)
+        {
+            ToolbarItems.Remove(backButton);
+        }
     }
 }

@@ -1,0 +1,5 @@
+namespace obtavia.mobile.Core.MyMessagesAppRelated;
+
+public class CurrentThread : ICurrentThread
+{
+}
