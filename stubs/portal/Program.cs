@@ -25,6 +25,12 @@ var sessions = new Dictionary<string, Member>();
 var visitTokens = new Dictionary<Guid, Member>();
 var gate = new object();
 
+// Long-term tokens (biometric log-in) outlive a restart of the portal, as on the real one.
+var tokensFile = app.Configuration["tokens"] ?? Path.Combine(Path.GetTempPath(), "obtavia-portal-tokens.json");
+var longTermTokens = File.Exists(tokensFile) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(tokensFile))! : new();
+foreach (var (token, email) in longTermTokens)
+    signInTokens[token] = (data.Members.Single(m => m.Email == email), true);
+
 string path(object inputModel) => registry.UriFor(inputModel, HttpRequestType.Post).AbsolutePath;
 
 Member? memberOf(HttpContext context)
@@ -81,7 +87,14 @@ app.MapPost(path(new WebLoginInputModel()), async (HttpContext context) =>
     var token = Guid.NewGuid().ToString("N");
     var longTerm = context.Request.Cookies[Constants.IsLTTName] == true.ToString();
     lock (gate)
+    {
         signInTokens[token] = (member, longTerm);
+        if (longTerm)
+        {
+            longTermTokens[token] = member.Email;
+            File.WriteAllText(tokensFile, JsonSerializer.Serialize(longTermTokens));
+        }
+    }
     context.Items["answer"] = $"token for {member.Email}{(longTerm ? " (long-term)" : "")}";
     return Results.Redirect($"{Constants.DORVODORMobileScheme}://login?{Constants.DORVODORMobileAuthTokenName}={token}");
 });
@@ -169,8 +182,12 @@ var areas = new object[]
     new MyBenefitsHomeInputModel(), new MyClaimsHomeInputModel(), new MyWorkHistoryHomeInputModel(), new MyAccountBalancesHomeInputModel(),
     new PriceTransparencyInputModel(), new MyRetirementHomeInputModel(), new SupportCaseInputModel()
 };
-IResult areaPage(HttpContext context, string title)
+async Task<IResult> areaPage(HttpContext context, string title)
 {
+    if (context.Request.Path.Value!.EndsWith("/broken"))
+        context.Abort();
+    if (context.Request.Path.Value!.EndsWith("/slow"))
+        await Task.Delay(TimeSpan.FromSeconds(30));
     if (memberOf(context) is not { } member)
     {
         context.Items["answer"] = "redirect to log in";
@@ -182,6 +199,8 @@ IResult areaPage(HttpContext context, string title)
     {
         ("Go to another area", other),
         ("Details", $"{here}/details?ShouldShowMobileBackButton=true"),
+        ("Slow page", $"{here}/slow"),
+        ("Broken page", $"{here}/broken"),
         ("Plan summary PDF", $"{path(new DocumentExtensionDownload())}?Id={Guid.Empty}&DocumentExtensionId={Guid.Empty}&FileName=Plan%20Summary.pdf"),
         ("Example.org", "https://example.org/"),
         ("Saved ID cards", path(new SavedIdCardsPageInputModel())),
@@ -190,8 +209,8 @@ IResult areaPage(HttpContext context, string title)
     return html(context, title, $"<p>Welcome, {WebUtility.HtmlEncode(member.Name)}</p>" + string.Concat(links.Select(l => $"<a href=\"{l.Href}\">{l.Text}</a> ")));
 }
 foreach (var area in areas)
-    app.MapGet(path(area), (HttpContext context) => areaPage(context, titleOf(area)));
-app.MapFallback((HttpContext context) => areaPage(context, context.Request.Path.Value!.Trim('/')));
+    app.MapGet(path(area), (Func<HttpContext, Task<IResult>>)(context => areaPage(context, titleOf(area))));
+app.MapFallback((Func<HttpContext, Task<IResult>>)(context => areaPage(context, context.Request.Path.Value!.Trim('/'))));
 
 app.Run();
 

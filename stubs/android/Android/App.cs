@@ -95,15 +95,18 @@ namespace Android.App
         IDialogInterfaceOnCancelListener? cancelListener;
 
         public bool IsCancelable { get; private set; }
+        public Action? Dismissed { get; set; }
         public void SetCancelable(bool flag) => IsCancelable = flag;
         public void SetCanceledOnTouchOutside(bool cancel) { }
         public void SetOnCancelListener(IDialogInterfaceOnCancelListener? listener) => cancelListener = listener;
 
-        /// <summary>Back on a shown dialog cancels it when it is cancelable.</summary>
+        /// <summary>Back on a shown dialog cancels it when it is cancelable: it is dismissed, then its listener runs.</summary>
         public void Cancel()
         {
-            if (IsCancelable)
-                cancelListener?.OnCancel(this);
+            if (!IsCancelable)
+                return;
+            Dismissed?.Invoke();
+            cancelListener?.OnCancel(this);
         }
     }
 

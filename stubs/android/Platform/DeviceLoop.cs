@@ -68,6 +68,7 @@ public sealed class DeviceLoop : SynchronizationContext, IDispatcher, IDispatche
         SetSynchronizationContext(this);
         foreach (var action in queue.GetConsumingEnumerable())
         {
+            Begin();
             try
             {
                 action();
@@ -79,17 +80,22 @@ public sealed class DeviceLoop : SynchronizationContext, IDispatcher, IDispatche
                 Crash = e;
                 DeviceHost.Report("app crashed: " + e);
             }
-            Interlocked.Exchange(ref lastWorkTicks, DateTime.UtcNow.Ticks);
+            End();
         }
     }
 
     public void Quit() => queue.CompleteAdding();
 
-    /// <summary>Blocks a thread other than the loop until nothing has run for quietMilliseconds.</summary>
-    public void WaitIdle(int quietMilliseconds = 300)
+    /// <summary>
+    /// Blocks a thread other than the loop until nothing has run for quietMilliseconds, or at most
+    /// maxSeconds (a long page load is still going then).
+    /// </summary>
+    public void WaitIdle(int quietMilliseconds = 300, int maxSeconds = 4)
     {
-        while (queue.Count > 0 || Volatile.Read(ref busy) > 0
-               || DateTime.UtcNow.Ticks - Interlocked.Read(ref lastWorkTicks) < TimeSpan.FromMilliseconds(quietMilliseconds).Ticks)
+        var until = DateTime.UtcNow.AddSeconds(maxSeconds);
+        while ((queue.Count > 0 || Volatile.Read(ref busy) > 0
+                || DateTime.UtcNow.Ticks - Interlocked.Read(ref lastWorkTicks) < TimeSpan.FromMilliseconds(quietMilliseconds).Ticks)
+               && DateTime.UtcNow < until)
             Thread.Sleep(20);
     }
 

@@ -22,7 +22,7 @@ namespace AndroidHUD
         public void Show(Context context, string? status = null, int progress = -1, MaskType maskType = MaskType.Black, TimeSpan? timeout = null,
             Action? clickCallback = null, bool centered = true, Action? cancelCallback = null)
         {
-            CurrentDialog ??= new Dialog();
+            CurrentDialog ??= new Dialog { Dismissed = () => Dismiss() };
             if (cancelCallback is not null)
             {
                 CurrentDialog.SetCancelable(true);

@@ -199,7 +199,7 @@ public partial class WebViewPage : ContentPage, IUseInputModel<WebViewPageInputM
             case EndpointType.ExternalUrl:
                 // On the price transparency page, new-page loads of external links stay in the web
                 // view. Otherwise they go to the system browser.
-                if (registry.UriFor(new PriceTransparencyInputModel(), HttpRequestType.Get).IsBaseOf(InputModelInjected!.WebUri)
+                if (InputModelInjected!.WebUri!.AbsoluteUri.StartsWith(registry.UriFor(new PriceTransparencyInputModel(), HttpRequestType.Get).AbsoluteUri)
                     && e.NavigationEvent == WebNavigationEvent.NewPage)
                     break;
                 
