@@ -51,21 +51,32 @@ public static class AndroidPlatform
     }
 
     /// <summary>
-    /// The frame: the shown page gets its handlers and its shell content, and appears once the window is active.
+    /// The frame: the shown page gets its handlers and its shell content, and appears once the window is active;
+    /// again while appearing changes the page.
     /// </summary>
     public static void Frame()
     {
+        for (var pass = 0; pass < 5; pass++)
+        {
+            if (showPage() is { } shown && shown == ShownPage)
+                return;
+        }
+    }
+
+    static Page? showPage()
+    {
         if (CurrentWindow?.Page is not Page page || Context is null)
-            return;
+            return null;
         attach(page);
         if (page is Shell shell && shell.CurrentItem?.CurrentItem?.CurrentItem is IShellContentController content)
             content.GetOrCreateContent();
         var shown = ShownPage;
         if (shown is null)
-            return;
+            return null;
         attach(shown);
         if (CurrentWindow.IsActivated)
             shown.SendAppearing();
+        return shown;
     }
 
     /// <summary>The page on screen: the top of the shell's stack, or the window's page.</summary>
