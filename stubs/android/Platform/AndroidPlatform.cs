@@ -24,6 +24,7 @@ public static class AndroidPlatform
     public static void Install(Assembly appAssembly)
     {
         DispatcherProvider.SetCurrent(DeviceHost.Loop);
+        System.Diagnostics.DiagnosticListener.AllListeners.Subscribe(new NetworkActivity());
         var version = appAssembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion.Split('+')[0] ?? "1.0.0";
         set(typeof(Browser), "SetDefault", new DeviceEssentials.Browser());
         set(typeof(Launcher), "SetDefault", new DeviceEssentials.Launcher());
