@@ -117,9 +117,9 @@ public class Phone
     }
 
     /// <summary>The screen as text: the page, then any HUD and open prompt, the notifications and what the phone did.</summary>
-    public string Screen()
+    public string Screen() => DeviceHost.Loop.Invoke(() =>
     {
-        var text = new StringBuilder(DeviceHost.Loop.Invoke(Screens.Render));
+        var text = new StringBuilder(Screens.Render());
         if (DeviceHost.HudText is { } hud)
             text.AppendLine($"HUD: {hud}");
         if (DeviceHost.Pending is { } prompt)
@@ -129,5 +129,5 @@ public class Phone
         foreach (var happened in DeviceHost.TakeEvents())
             text.AppendLine($"phone: {happened}");
         return text.ToString();
-    }
+    });
 }
