@@ -19,7 +19,7 @@ var app = builder.Build();
 
 var data = JsonSerializer.Deserialize<PortalData>(File.ReadAllText(app.Configuration["members"] ?? Path.Combine(AppContext.BaseDirectory, "members.json")),
     new JsonSerializerOptions(JsonSerializerDefaults.Web))!;
-var registry = new MobileUrlRegistry(new PortalAddress());
+var registry = new MobileUrlRegistry(new PortalAddress(new Uri((app.Configuration["urls"] ?? "http://127.0.0.1:5080").Split(';')[0].TrimEnd('/') + "/")));
 var signInTokens = new Dictionary<string, (Member Member, bool LongTerm)>();
 var sessions = new Dictionary<string, Member>();
 var visitTokens = new Dictionary<Guid, Member>();
@@ -216,11 +216,8 @@ app.Run();
 
 static string titleOf(object inputModel) => inputModel.GetType().Name.Replace("HomeInputModel", "").Replace("InputModel", "");
 
-/// <summary>The portal's own address; the registry's routes are read as paths from it.</summary>
-class PortalAddress : IBaseObtaViaUri
-{
-    public Uri BaseObtaViaUriValue { get; } = new("http://127.0.0.1/");
-}
+/// <summary>The portal's own address, which the registry's routes are built on.</summary>
+record PortalAddress(Uri BaseObtaViaUriValue) : IBaseObtaViaUri;
 
 record Member(string Email, string Password, string Name, Guid ServerUserAccountId, AppDetail_v9 Apps, List<IdCardApplicationDocumentIdsResponse.Dto> IdCards);
 
