@@ -121,18 +121,7 @@ namespace Android.Webkit
         {
             loading?.Cancel();
             var cancel = loading = new CancellationTokenSource();
-            DeviceHost.Loop.Begin();
-            DeviceHost.Loop.Post(async _ =>
-            {
-                try
-                {
-                    await load(url, form, navigationEvent, cancel.Token);
-                }
-                finally
-                {
-                    DeviceHost.Loop.End();
-                }
-            }, null);
+            DeviceHost.Loop.Post(async _ => await load(url, form, navigationEvent, cancel.Token), null);
         }
 
         async Task load(string url, HttpContent? form, WebNavigationEvent navigationEvent, CancellationToken cancel)

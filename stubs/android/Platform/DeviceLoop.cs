@@ -52,7 +52,7 @@ public sealed class DeviceLoop : SynchronizationContext, IDispatcher, IDispatche
         done.Wait();
     }
 
-    /// <summary>Marks work in flight off the loop (a page load) so that idle waits for it.</summary>
+    /// <summary>Marks work in flight off the loop (a network request) so that idle waits for it.</summary>
     public void Begin() => Interlocked.Increment(ref busy);
 
     public void End()
