@@ -46,6 +46,15 @@ public sealed class Portal : IDisposable
         get { lock (log) return log.ToString(); }
     }
 
+    /// <summary>Waits (at most 10 s) until the portal has logged a line holding the text; fails with the whole log if not.</summary>
+    public void Logged(string text)
+    {
+        for (var until = DateTime.UtcNow.AddSeconds(10); !Log.Contains(text) && DateTime.UtcNow < until;)
+            Thread.Sleep(50);
+        if (!Log.Contains(text))
+            Assert.Fail($"The portal did not log \"{text}\". Its log:\n{Log}");
+    }
+
     /// <summary>Starts the portal; after Stop, a new one has none of the old sessions.</summary>
     public void Start()
     {
@@ -117,8 +126,11 @@ public sealed class Phone : IDisposable
     /// <summary>The screen after the last command (or after start).</summary>
     public string Screen { get; private set; }
 
+    /// <summary>Runs a command; one that answers a prompt first checks that the prompt is on screen.</summary>
     public string Do(string command)
     {
+        if (command.Split(' ')[0] switch { "permission" => "permission: ", "answer" => "alert: ", "finger" => "finger: ", _ => null } is { } prompt)
+            Assert.Contains(prompt, Screen);
         process.StandardInput.WriteLine(command);
         return Screen = read();
     }

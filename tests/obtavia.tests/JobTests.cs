@@ -42,7 +42,7 @@ public sealed class JobTests : IDisposable
     {
         using var phone = portal.Phone();
         Assert.Contains($"web: {portal.Url}default/login (Log In)", phone.Do("permission grant", "tap Log In"));
-        Assert.Contains("GET /api/mobile-app-version-supported_v2 member=- -> 200", portal.Log);
+        portal.Logged("GET /api/mobile-app-version-supported_v2 member=- -> 200");
         var wrong = phone.Do("submit email=maria@example.org password=wrong");
         Assert.Contains("The e-mail or password is incorrect.", wrong);
         Assert.Contains($"web: {portal.Url}default/login", wrong);
@@ -191,7 +191,7 @@ public sealed class JobTests : IDisposable
         phone.Do("permission grant");
         phone.SignIn();
         Assert.Contains("== Log In", phone.Do("tap Logout"));
-        Assert.Contains("POST /default/mobile/logout_v2 member=maria@example.org -> 200 logged out", portal.Log);
+        portal.Logged("POST /default/mobile/logout_v2 member=maria@example.org -> 200 logged out");
     }
 
     [Fact]
@@ -212,7 +212,7 @@ public sealed class JobTests : IDisposable
         using var phone = portal.Phone();
         phone.Do("permission grant", "push-token tok-1");
         phone.SignIn();
-        Assert.Contains("push token tok-1 on Android", portal.Log);
+        portal.Logged("push token tok-1 on Android");
         Assert.Contains("notification 1: New message - Hello", phone.Do("push New message|Hello|newMessageCommand"));
         Assert.Contains($"web: {portal.Url}my-messages/mobile (MyMessages)", phone.Do("open-notification 1"));
         phone.Do("tap Logout", "push New message|Again|newMessageCommand");
@@ -233,7 +233,7 @@ public sealed class JobTests : IDisposable
         portal.Stop();
         portal.Start();
         Assert.Contains("== Log In", phone.Do("tap Visit Full Website"));
-        Assert.Contains("not authenticated", portal.Log);
+        portal.Logged("not authenticated");
     }
 
     [Fact]

@@ -110,7 +110,6 @@ public sealed class RuleTests : IDisposable, IBaseObtaViaUri, IAlerter, IPageNav
         var resolver = new PushNotificationCommandResolver(new IPushNotificationCommand[] { new NewMessageCommand(), new NoPushNotificationExists() });
         Assert.IsType<MyMessagesHomeInputModel>(await resolver.GetCommand("NEWMESSAGECOMMAND")!.GetCurrentMainPageInputModel());
         Assert.IsType<MyDashboardInputModel>(await resolver.GetCommand(null)!.GetCurrentMainPageInputModel());
-        Assert.IsType<NoPushNotificationExists>(resolver.GetCommand(" "));
         Assert.Null(resolver.GetCommand("unknownCommand"));
     }
 

@@ -24,8 +24,10 @@ public sealed class DeviceLoop : SynchronizationContext, IDispatcher, IDispatche
 
     public IDispatcher? GetForCurrentThread() => this;
 
+    /// <summary>Posted work counts as busy from here until it has run, so idle is never seen in between.</summary>
     public bool Dispatch(Action action)
     {
+        Begin();
         queue.Add(action);
         return true;
     }
@@ -68,7 +70,6 @@ public sealed class DeviceLoop : SynchronizationContext, IDispatcher, IDispatche
         SetSynchronizationContext(this);
         foreach (var action in queue.GetConsumingEnumerable())
         {
-            Begin();
             try
             {
                 action();
