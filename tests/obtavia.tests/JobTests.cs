@@ -237,8 +237,10 @@ public sealed class JobTests : IDisposable
     }
 
     [Fact]
-    public void Storage_refused_for_good_shows_app_permissions_instead_of_asking_again()
+    public void Storage_left_unanswered_or_refused_asks_again_and_refused_for_good_shows_app_permissions()
     {
+        using (var phone = portal.Phone())
+            Assert.Contains("permission: Allow access", phone.Screen);
         using (var phone = portal.Phone())
             phone.Do("permission deny");
         using (var phone = portal.Phone())

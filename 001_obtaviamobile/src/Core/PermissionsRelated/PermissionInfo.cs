@@ -58,10 +58,10 @@ public class PermissionInfo : IPermissionInfo
             return;
         }
 
-        documentStore.UnitOfWork(session => session.Get<UserAccount>().HasRequestedPermissions = true);
         pendingRequest = new TaskCompletionSource();
         mainActivityContainer.Value.RequestPermissions(storagePermissions, RequestCode);
         await pendingRequest.Task;
+        documentStore.UnitOfWork(session => session.Get<UserAccount>().HasRequestedPermissions = true);
     }
 
     public void OnRequestPermissionsResult() => pendingRequest?.TrySetResult();
