@@ -34,7 +34,7 @@ public class MainActivity : MauiAppCompatActivity
         base.OnResume();
 
         // Intent is the launch intent or, after OnNewIntent, whatever the base class left there;
-        // the action check filters out ordinary launches.
+        // the action check filters out ordinary launches and intents already handled.
         await handlePushNotificationClick(Intent!);
     }
 
@@ -97,6 +97,8 @@ public class MainActivity : MauiAppCompatActivity
         {
             return;
         }
+        // Cleared so a later OnResume does not handle the same tap again.
+        source.Action = null;
         
         var clickHandler = serviceProvider!.GetRequiredService<PushNotificationHandler>();
 

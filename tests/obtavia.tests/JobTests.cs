@@ -73,6 +73,7 @@ public sealed class JobTests : IDisposable
             if (alert is null)
             {
                 Assert.DoesNotContain("alert:", after);
+                Assert.Contains("button: Log In", after);
                 continue;
             }
             Assert.Contains(alert, after);

@@ -74,6 +74,7 @@ public partial class FlyoutAppShell : Shell
     {
         if (hasAlreadyAppeared)
             return;
+        hasAlreadyAppeared = true;
 
         if (await viewIdCardDashboardButton.ShouldShowIdCardButton())
         {
@@ -112,8 +113,6 @@ public partial class FlyoutAppShell : Shell
         });
 
         onAppearingTaskCompletion.SetResult();
-
-        hasAlreadyAppeared = true;
     }
 
     public AsyncCommand TappedLogoutCommand { get; set; }
@@ -124,7 +123,7 @@ public partial class FlyoutAppShell : Shell
 
     public async Task ChangeCurrentItem(object detailInputModel)
     {
-        if (!hasAlreadyAppeared)
+        if (!onAppearingTaskCompletion.Task.IsCompleted)
             await onAppearingTaskCompletion.Task;
 
         var route = getRoute(detailInputModel);

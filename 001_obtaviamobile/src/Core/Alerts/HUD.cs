@@ -70,11 +70,17 @@ namespace obtavia.mobile.Core.Alerts
             string message = "Please wait",
             int showCancelTimeout = 10)
         {
-            // Hide is skipped if action throws, leaving the overlay shown; showCancelTimeout is in
-            // seconds, so the default 10 means ten seconds.
+            // Hide runs even if action throws; showCancelTimeout is in seconds, so the default 10
+            // means ten seconds.
             var token = ShowLoading(message, showCancelTimeout);
-            await action(token);
-            Hide();
+            try
+            {
+                await action(token);
+            }
+            finally
+            {
+                Hide();
+            }
         }
 
         public CancellationToken ShowLoading(string message = "Please wait", int showCancelTimeout = 10)

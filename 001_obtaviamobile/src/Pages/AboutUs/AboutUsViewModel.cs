@@ -44,13 +44,14 @@ namespace obtavia.mobile.Pages.AboutUs
                 PostalCode = coordinates[3]
             };
 
-            // Any failure to launch the map is caught here and nothing is shown to the user.
+            // Any failure to launch the map is caught and logged here; nothing is shown to the user.
             try
             {
                 await Map.Default.OpenAsync(placemark, new MapLaunchOptions { Name = "Contoso Plan Partners Ltd" });
             }
-            catch (Exception)
+            catch (Exception exc)
             {
+                logger.LogError(exc, "Exception when trying to open the map.");
             }
         }
         #endregion

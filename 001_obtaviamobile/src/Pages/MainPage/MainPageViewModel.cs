@@ -301,6 +301,7 @@ namespace obtavia.mobile.Pages.MainPage
                     case FingerprintAuthenticationResultStatus.Canceled:
                         // The user's own cancel leaves silently, with no alert and no forced
                         // password login.
+                        IsBusy = false;
                         return;
                     //Authentication failed, fingerprint wasn't recognized.
                     case FingerprintAuthenticationResultStatus.Failed:
@@ -308,6 +309,7 @@ namespace obtavia.mobile.Pages.MainPage
                         // handled like a user cancel.
                         if (result.ErrorMessage == "Cancel")
                         {
+                            IsBusy = false;
                             return;
                         }
                         break;

@@ -78,14 +78,15 @@ public partial class WebViewPage : ContentPage, IUseInputModel<WebViewPageInputM
         }
         
         // InputModelInjected must be set before the page appears.
-        if (webview.Source is null || InputModelInjected!.RefreshWebPageOnAppearing)
-            webview.Source = InputModelInjected!.WebUri;
-
         if (InputModelInjected!.IsLoginView)
         {
-            // The biometrics flag is sent to the site as a cookie holding the bool's text.
+            // The biometrics flag is sent to the site as a cookie holding the bool's text, set
+            // before the first load so the login request carries it.
             webview.Cookies.Add(appSettings.BaseObtaViaUriValue, new Cookie(Constants.IsLTTName, loginExtras.ShouldUseBiometrics.ToString()));
         }
+
+        if (webview.Source is null || InputModelInjected!.RefreshWebPageOnAppearing)
+            webview.Source = InputModelInjected!.WebUri;
     }
 
     protected override bool OnBackButtonPressed()
@@ -139,10 +140,13 @@ public partial class WebViewPage : ContentPage, IUseInputModel<WebViewPageInputM
         var queryStringParams = HttpUtility.ParseQueryString(uri.Query);
 
         // A custom-scheme URL carrying the auth token is a sign-in hand-off from the page. It
-        // never loads; the token goes to the auth service.
+        // never loads; the token goes to the auth service, and only from the login view, which
+        // keeps to the portal's own pages.
         if (uri.Scheme == Constants.DORVODORMobileScheme && queryStringParams.AllKeys.Contains(Constants.DORVODORMobileAuthTokenName))
         {
             e.Cancel = true;
+            if (!InputModelInjected!.IsLoginView)
+                return;
             string? token = queryStringParams[Constants.DORVODORMobileAuthTokenName];
             
             await authService.LoginWithToken(token!, loginExtras.ShouldUseBiometrics, loginExtras.PushNotificationCommandString)

@@ -1,5 +1,6 @@
 using Microsoft.Maui.Handlers;
 using Microsoft.Maui.Platform;
+using obtavia.mobile.Core.Settings;
 
 namespace obtavia.mobile.Platforms.Android.Core.WebViewClients;
 
@@ -13,9 +14,9 @@ public class CustomWebViewClient : MauiWebViewClient
     public override void OnReceivedSslError(global::Android.Webkit.WebView view, global::Android.Webkit.SslErrorHandler handler,
         global::Android.Net.Http.SslError error)
     {
-        if (isInternalTestServer(error?.Url))
+        if (AppSettings.InDebugMode && isInternalTestServer(error?.Url))
         {
-            handler.Proceed();  // Ignore SSL error
+            handler.Proceed();  // Ignore SSL error of the internal test server, in debug builds only
             return;
         }
 
