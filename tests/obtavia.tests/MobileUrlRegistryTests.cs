@@ -48,6 +48,7 @@ public class MobileUrlRegistryTests
         var deeper = registry.GetAbsoluteUri("my-claims/mobile/detail?id=7");
         Assert.Equal(deeper, Assert.IsType<WebViewPageInputModel>(sorted("my-claims/mobile/detail?id=7", EndpointType.WebApp)).WebUri);
         Assert.Equal(registry.GetAbsoluteUri("/"), Assert.IsType<WebViewPageInputModel>(sorted("", EndpointType.WebApp)).WebUri);
+        Assert.Equal(registry.GetAbsoluteUri("support-case"), Assert.IsType<WebViewPageInputModel>(sorted("support-case", EndpointType.WebApp)).WebUri);
         Assert.IsType<MainPageInputModel>(sorted("DEFAULT/Login", EndpointType.NativePage));
         Assert.Null(sorted("default/privacy-policy/older", EndpointType.UnknownInternalUrl));
     }

@@ -142,13 +142,13 @@ namespace obtavia.shared.MobileAppRelated
             var result = new ResolveResult();
             Uri actualUri = uri;
 
-            // Adds a trailing slash and drops the query so prefix and equality checks line up. For
-            // example, ".../my-claims/mobile?x=1" becomes ".../my-claims/mobile/".
+            // Adds a trailing slash and drops the query and fragment so prefix and equality checks
+            // line up. For example, ".../my-claims/mobile?x=1" becomes ".../my-claims/mobile/".
             if (!uri.AbsoluteUri.EndsWith("/"))
             {
-                actualUri = string.IsNullOrWhiteSpace(uri.Query)
+                actualUri = string.IsNullOrWhiteSpace(uri.Query) && string.IsNullOrEmpty(uri.Fragment)
                     ? new Uri(uri.AbsoluteUri + "/")
-                    : new Uri(uri.GetLeftPart(UriPartial.Path) + "/");
+                    : new Uri(uri.GetLeftPart(UriPartial.Path).TrimEnd('/') + "/");
             }
 
             actualUri = new Uri(actualUri.AbsoluteUri.ToLowerInvariant());
@@ -234,8 +234,9 @@ namespace obtavia.shared.MobileAppRelated
         }
 
         /// <summary>
-        /// SingleOrDefault throws if two entries in one table normalise to the same URL. Registered
-        /// values get a trailing slash to match the normalised input.
+        /// Two entries in one table may normalise to the same URL (the contact-us and support-case
+        /// area bases do); the first is taken. Registered values get a trailing slash to match the
+        /// normalised input.
         /// </summary>
         private object findExact(ConcurrentDictionary<Type, Uri> dictionary, Uri uri)
         {
@@ -245,7 +246,7 @@ namespace obtavia.shared.MobileAppRelated
                     : x.Value == uri
                     )
                 .Select(x => x.Key)
-                .SingleOrDefault();
+                .FirstOrDefault();
 
             if (inputModelType != null)
                 return Activator.CreateInstance(inputModelType);
