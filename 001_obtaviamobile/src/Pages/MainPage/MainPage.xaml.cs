@@ -1,11 +1,8 @@
 using System.ComponentModel;
 using Microsoft.Extensions.Logging;
-using Microsoft.Maui.Graphics;
 using obtavia.mobile.Core.ExtensionMethods;
 using obtavia.mobile.Core.Navigation;
 using obtavia.shared.MobileAppRelated.NativeAppInputModels;
-using Microsoft.Maui.Controls.Shapes;
-using Microsoft.Maui.Layouts;
 
 namespace obtavia.mobile.Pages.MainPage;
 
