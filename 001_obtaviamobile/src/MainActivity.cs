@@ -6,6 +6,7 @@ using Microsoft.Maui;
 using obtavia.mobile.Core.AndroidRelated;
 using obtavia.mobile.Core.Alerts;
 using obtavia.mobile.Core.PermissionsRelated;
+using obtavia.shared;
 
 using Plugin.Fingerprint;
 using Plugin.Fingerprint.Abstractions;
@@ -14,7 +15,7 @@ using Microsoft.Extensions.DependencyInjection;
 namespace obtavia.mobile;
 
 [Activity(Theme = "@style/Theme.App.Starting", MainLauncher = true, LaunchMode = LaunchMode.SingleTask, ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation | ConfigChanges.UiMode | ConfigChanges.ScreenLayout | ConfigChanges.SmallestScreenSize | ConfigChanges.Density)]
-[IntentFilter(["newMessageCommand"], Categories = ["android.intent.category.DEFAULT"])]
+[IntentFilter([Constants.NewMessageCommand], Categories = ["android.intent.category.DEFAULT"])]
 public class MainActivity : MauiAppCompatActivity
 {
     IServiceProvider? serviceProvider;
@@ -93,7 +94,7 @@ public class MainActivity : MauiAppCompatActivity
     public async Task handlePushNotificationClick(Intent source)
     {
         // Matches the action in the IntentFilter; any other action is ignored.
-        if (!string.Equals(source.Action, "newMessageCommand", StringComparison.OrdinalIgnoreCase))
+        if (!string.Equals(source.Action, Constants.NewMessageCommand, StringComparison.OrdinalIgnoreCase))
         {
             return;
         }
@@ -102,6 +103,6 @@ public class MainActivity : MauiAppCompatActivity
         
         var clickHandler = serviceProvider!.GetRequiredService<PushNotificationHandler>();
 
-        await clickHandler.Clicked("newMessageCommand");
+        await clickHandler.Clicked(Constants.NewMessageCommand);
     }
 }
