@@ -7,7 +7,7 @@ using obtavia.mobile.Core.Navigation;
 using obtavia.mobile.Pages;
 using obtavia.shared.MobileAppRelated;
 using obtavia.shared.MobileAppRelated.WebAppInputModels;
-using obtavia.shared. MobileAppRelated.NativeAppInputModels;
+using obtavia.shared.MobileAppRelated.NativeAppInputModels;
 
 
 namespace obtavia.mobile.Shells;
@@ -134,7 +134,7 @@ public partial class FlyoutAppShell : Shell
 
     private string getRoute(object inputModel)
     {
-        string s = inputModel switch
+        string routeName = inputModel switch
         {
             WebViewPageInputModel webViewPageInputModel => webViewPageInputModel.WebUri.AbsolutePath
                 .Replace(" ", "_")
@@ -143,6 +143,6 @@ public partial class FlyoutAppShell : Shell
             _ => inputModel.GetType().Name,
         };
 
-        return $"[{s}]";
+        return $"[{routeName}]";
     }
 }

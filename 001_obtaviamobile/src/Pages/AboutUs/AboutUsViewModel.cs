@@ -31,17 +31,17 @@ namespace obtavia.mobile.Pages.AboutUs
         /// The argument is split on '|' and must hold at least four parts, in the order street,
         /// city, state, postal code. Fewer parts throw before the map opens.
         /// </summary>
-        private async Task launchMap(string longAndLat)
+        private async Task launchMap(string address)
         {
-            string[] coordinates = longAndLat.Split('|');
-            logger.LogInformation("About Us / Map button clicked for " + coordinates[0]);
+            string[] addressParts = address.Split('|');
+            logger.LogInformation("About Us / Map button clicked for " + addressParts[0]);
             Placemark placemark = new Placemark
             {
                 CountryName = "United States",
-                Thoroughfare = coordinates[0],
-                Locality = coordinates[1],
-                AdminArea = coordinates[2],
-                PostalCode = coordinates[3]
+                Thoroughfare = addressParts[0],
+                Locality = addressParts[1],
+                AdminArea = addressParts[2],
+                PostalCode = addressParts[3]
             };
 
             // Any failure to launch the map is caught and logged here; nothing is shown to the user.

@@ -225,8 +225,7 @@ namespace obtavia.mobile.Pages.MainPage
         {
             var fileNames = saveAndLoad.GetFileNames(appSettings.IdCardFolder);
             // Any file in the id card folder shows the button, and an empty folder hides it.
-            var shouldShowFileViewer = fileNames.Any();
-            return shouldShowFileViewer;
+            return fileNames.Any();
         }
 
         public async Task OnAppearing()
