@@ -168,7 +168,7 @@ namespace obtavia.shared.MobileAppRelated
                 // through unchanged.
                 result.InputModel = find(webMobileAppUris, actualUri) == null 
                     ? new WebViewPageInputModel { WebUri = new Uri((UriFor(result.InputModel, HttpRequestType.Get)?.ToString() ?? "") + uri.Query) }
-                    : (object)new WebViewPageInputModel { WebUri = uri }
+                    : new WebViewPageInputModel { WebUri = uri }
                 ;
 
                 result.EndpointType = EndpointType.WebApp;

@@ -102,7 +102,7 @@ namespace obtavia.mobile.Core.Alerts
                 timer.Stop();
             }
 
-            timer = new DeviceTimer(TimeSpan.FromSeconds(showCancelTimeout), new Action(() =>
+            timer = new DeviceTimer(TimeSpan.FromSeconds(showCancelTimeout), () =>
             {
                 // Hide may run before the timer fires; this check avoids showing a cancel prompt
                 // after the overlay is gone.
@@ -111,20 +111,20 @@ namespace obtavia.mobile.Core.Alerts
                     return;
                 }
 
-                hudNative.ShowLoadingDialogWithCancel(new Action(() =>
+                hudNative.ShowLoadingDialogWithCancel(() =>
                 {
                     // Cleared before cancelling so callbacks that call ShowLoading again start a
                     // new overlay.
                     isShowing = false;
                     cancelToken();
-                }));
-            }), false);
+                });
+            }, false);
 
             // The timer is started on the main thread; it is created here but started later.
-            MainThread.BeginInvokeOnMainThread(new Action(() =>
+            MainThread.BeginInvokeOnMainThread(() =>
             {
                 timer.Start();
-            }));
+            });
 
             return token;
         }

@@ -5,7 +5,6 @@ using Android.OS;
 using AndroidHUD;
 using Java.Lang;
 using obtavia.mobile.Core.AndroidRelated;
-using IHUD = obtavia.mobile.Core.Alerts.IHUD;
 
 namespace obtavia.mobile.Core.Alerts
 {
@@ -29,12 +28,11 @@ namespace obtavia.mobile.Core.Alerts
         public void Hide()
         {
             // Cleared after dismissing so a dismissed dialog no longer calls the cancel action.
-            var dialog = AndHUD.Shared;
             AndHUD.Shared.Dismiss();
 
-            if (dialog.CurrentDialog != null)
+            if (AndHUD.Shared.CurrentDialog != null)
             {
-                dialog.CurrentDialog.SetOnCancelListener(null);
+                AndHUD.Shared.CurrentDialog.SetOnCancelListener(null);
             }
         }
 

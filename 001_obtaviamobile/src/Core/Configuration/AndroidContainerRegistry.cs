@@ -17,7 +17,7 @@ namespace obtavia.mobile.Core.Configuration
     /// </summary>
     public static class AndroidContainerRegistry
     {
-        public static Microsoft.Maui.Hosting.MauiAppBuilder RegisterAndroidServices(this Microsoft.Maui.Hosting.MauiAppBuilder source)
+        public static MauiAppBuilder RegisterAndroidServices(this MauiAppBuilder source)
         {
             source.ConfigureEffects(effectsBuilder =>
             {
@@ -39,7 +39,7 @@ namespace obtavia.mobile.Core.Configuration
 
                 // Resolved inside the mapping, when each WebView is created; the container must
                 // already be built by then.
-                var deviceInfo = ServiceContainer.ServiceProvider.GetRequiredService<obtavia.mobile.Core.DeviceInfoRelated.IDeviceInfo>();
+                var deviceInfo = ServiceContainer.ServiceProvider.GetRequiredService<IDeviceInfo>();
                 // The app tag is appended after the platform user agent, so the standard browser
                 // identity stays at the front.
                 nativeWebView.Settings.UserAgentString = $"{nativeWebView.Settings.UserAgentString} {deviceInfo.GetWebUserAgent()}";

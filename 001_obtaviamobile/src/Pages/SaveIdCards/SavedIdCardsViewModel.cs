@@ -1,4 +1,5 @@
 using Microsoft.Extensions.Logging;
+using Microsoft.Maui.ApplicationModel.DataTransfer;
 using obtavia.mobile.Core.AsyncRelated.AsyncCommand;
 using obtavia.mobile.Core.FileIO;
 using obtavia.mobile.Core.Settings;
@@ -28,11 +29,11 @@ public class SavedIdCardsViewModel
 	{
 		logger.LogInformation("View Id Card / Share ID Cards button clicked");
 		// All cards go into one request, so a single share sheet offers them together.
-		var shareDoc = new Microsoft.Maui.ApplicationModel.DataTransfer.ShareMultipleFilesRequest
+		var shareDoc = new ShareMultipleFilesRequest
 		{
 			Title = "Share Id Cards",
-			Files = saveAndLoad.GetFileNames(appSettings.IdCardFolder).Select(x => new Microsoft.Maui.ApplicationModel.DataTransfer.ShareFile(x)).ToList()
+			Files = saveAndLoad.GetFileNames(appSettings.IdCardFolder).Select(x => new ShareFile(x)).ToList()
 		};
-		await Microsoft.Maui.ApplicationModel.DataTransfer.Share.RequestAsync(shareDoc);
+		await Share.RequestAsync(shareDoc);
 	}
 }

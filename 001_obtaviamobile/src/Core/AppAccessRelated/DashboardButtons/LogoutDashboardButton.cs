@@ -40,7 +40,7 @@ namespace obtavia.mobile.Core.AppAccessRelated.DashboardButtons
         /// <summary>
         /// Setting this property has no effect, because the getter is overridden.
         /// </summary>
-        public override Func<Task> OnTapAction => new Func<Task>(async () =>
+        public override Func<Task> OnTapAction => async () =>
         {
             logger.LogInformation("Nav Button / Logout");
 
@@ -51,6 +51,6 @@ namespace obtavia.mobile.Core.AppAccessRelated.DashboardButtons
             // An exception from this post surfaces to whoever awaits OnTapAction, after the page
             // has already changed.
             await httpClient.Post<LogoutResponse>(new Logout());
-        });
+        };
     }
 }

@@ -38,13 +38,13 @@ namespace obtavia.mobile.Core.AppAccessRelated.DashboardButtons
             Color = Colors.DarkGray
         };
 
-        public override Func<Task> OnTapAction => new Func<Task>(async () =>
+        public override Func<Task> OnTapAction => async () =>
         {
             logger.LogInformation("Nav Button / View Id Card");
 
             // Opens inside the flyout, so the dashboard menu stays reachable.
             await pageNavigator.UpdateMainPageFlyout(new SavedIdCardsPageInputModel());
-        });
+        };
 
         /// <summary>
         /// Reads a flag from the stored user account inside a unit of work.

@@ -31,11 +31,11 @@ namespace obtavia.mobile.Core.AppAccessRelated.DashboardButtons
             Color = Colors.DarkGray
         };
 
-        public override Func<Task> OnTapAction => new Func<Task>(async () =>
+        public override Func<Task> OnTapAction => async () =>
         {
             logger.LogInformation("Nav Button / Visit Full Website");
 
             await visitFullWebsiteNavigator.NavigateToWebsiteHome();
-        });
+        };
     }
 }

@@ -35,13 +35,11 @@ namespace obtavia.mobile.Core.AppAccessRelated.RemoteApps
         /// </summary>
         public object GetPageInputModel()
         {
-            var model = new WebViewPageInputModel
+            return new WebViewPageInputModel
             {
                 WebUri = mobileUrlRegistry.UriFor(new ContactUsInputModel()),
                 RefreshWebPageOnAppearing = true
             };
-
-            return model;
         }
 
         public bool HasAccess(AppDetail_v9[] appAccess)
